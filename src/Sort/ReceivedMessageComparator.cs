@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using Intuit.Spc.Foundations.Portability.Collections;
+using Intuit.Spc.Foundations.Portability.Util;
+using Intuit.Spc.Oip.Messaging.Client.Externalapi;
+using Intuit.Spc.Oip.Messaging.Client.Externalapi.Types;
+
+namespace Intuit.Spc.Oip.Messaging.Client.Core.Sort
+{
+    /// <summary>
+    /// Sorts messages by higher priority first, then by earlier start date.
+    /// </summary>
+    public class ReceivedMessageComparator : ISpcfComparator<IReceivedMessage>, IComparer<IReceivedMessage>
+    {
+        public ReceivedMessageComparator()
+        {
+        }
+
+        public virtual int Compare(IReceivedMessage arg0, IReceivedMessage arg1)
+        {
+            IReceivedMessage a0 = arg0;
+            IReceivedMessage a1 = arg1;
+            PriorityEnum a0priority = a0.DeliveryDescription.Priority;
+            PriorityEnum a1priority = a1.DeliveryDescription.Priority;
+            // The arguments are swapped, so a larger priority value sorts earlier.
+            int strategyResult = a1priority.CompareTo(a0priority);
+            if (strategyResult == 0)
+            {
+                SpcfCalendar a0time = a0.DeliveryDescription.StartDate;
+                SpcfCalendar a1time = a1.DeliveryDescription.StartDate;
+                strategyResult = a0time.CompareTo(a1time);
+            }
+
+            // This function never returns 0: equal messages give 1, so the ordering is not
+            // symmetric for messages that tie.
+            if (strategyResult == 0)
+            {
+                ++strategyResult;
+            }
+
+            return strategyResult;
+        }
+    }
+}
