@@ -20,14 +20,13 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
         }
 
         /// <summary>
-        /// The base checks run first. Zero passes the check, even though the message says the value
-        /// must be greater than 0; only negative values are rejected.
+        /// The base checks run first; then the polling frequency must be greater than 0.
         /// </summary>
         public override void AssertIsSubmittable()
         {
             base.AssertIsSubmittable();
 
-            if (mPollingFrequency < 0)
+            if (mPollingFrequency <= 0)
             {
                 string err = "Channel default polling frequency value " + mPollingFrequency + " must be greater than 0.";
 

@@ -40,8 +40,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 		#region Object Overrides
 		
 		/// <summary>
-		/// Lists each channel with its received count; the bracket is never closed and a trailing
-		/// comma is left.
+		/// Lists each channel with its received count, each followed by a comma, then closes the
+		/// bracket.
 		/// </summary>
 		public override string ToString()
 		{
@@ -53,7 +53,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 				ChannelMessagesResponseImpl impl = mChannelResponseMap.GetItem (channel);
 				str = str + channel + ":" + impl.ReceivedCount + ",";
 			}
-			return str;
+			return str + "]";
 		}
 		
 		/// <summary>

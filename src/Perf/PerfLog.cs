@@ -66,6 +66,17 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Perf
         internal MethodEndEvent mEndEvent;
 
         /// <summary>
+        /// The application setting turns observation on before the first use.
+        /// </summary>
+        static PerfLog()
+        {
+            if (global::Core.Properties.Settings.Default.Intuit_Spc_Oip_Messaging_Client_Perf_EnableObservation)
+            {
+                EnableObservation();
+            }
+        }
+
+        /// <summary>
         /// When this flag is true, we can log; otherwise, all operations are no-ops designed to be fast with no-observer.
         /// </summary>
         public static void EnableObservation()

@@ -5,7 +5,6 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 	using Intuit.Spc.Foundations.Portability.Util;
 	using DownloadFileStateEnum = Intuit.Spc.Oip.Messaging.Client.Externalapi.Transfer.DownloadFileStateEnum;
 	using DownloadFileImpl = Intuit.Spc.Oip.Messaging.Client.Core.Transfer.DownloadFileImpl;
-	using Persistable = Intuit.Spc.Oip.Messaging.Client.Externalapi.Persistence.Persistable;
 
 
 	/// <summary>

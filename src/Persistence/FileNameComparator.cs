@@ -13,9 +13,9 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
         }
 
         /// <summary>
-        /// Only when both names start with "J" are the file extensions parsed as integers, and the
-        /// order is by descending number: extension 5 sorts before 3. Any other pair compares as
-        /// equal.
+        /// Only when both names start with "J" are the digits after the extensions' dots parsed as
+        /// integers, and the order is by descending number: extension .5 sorts before .3. Any other
+        /// pair compares as equal.
         /// </summary>
         public virtual int Compare(object arg0, object arg1)
         {
@@ -27,8 +27,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
             string s1 = cf1.FileExtension;
             if (cf0.Name.StartsWith("J") && cf1.Name.StartsWith("J"))
             {
-                SpcfInteger i0 = new SpcfInteger(s0);
-                SpcfInteger i1 = new SpcfInteger(s1);
+                SpcfInteger i0 = new SpcfInteger(s0.Substring(1));
+                SpcfInteger i1 = new SpcfInteger(s1.Substring(1));
                 if (i0.IntValue() < i1.IntValue())
                 {
                     return 1;

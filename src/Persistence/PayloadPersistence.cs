@@ -4,7 +4,6 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 {
 	using Intuit.Spc.Foundations.Portability;
 	using Intuit.Spc.Foundations.Portability.Collections;
-	using Persistable = Intuit.Spc.Oip.Messaging.Client.Externalapi.Persistence.Persistable;
 
 
 	/// <summary>

@@ -294,7 +294,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Transfer
 					SpcfFile tempDownloadFile = SpcfFile.CreateInstance(mTemporaryName);
 
 					SpcfFile localDestinationFile = SpcfFile.CreateInstance(mLocalName);
-					parentFolder = localDestinationFile.Path;
+					parentFolder = localDestinationFile.Path.Substring(0, localDestinationFile.Path.Length - localDestinationFile.Name.Length);
 					fileExtension = localDestinationFile.FileExtension;
 					fileNameWithoutExtension = localDestinationFile.Name;
 					// Strips the extension by cutting at its last occurrence in the name, so

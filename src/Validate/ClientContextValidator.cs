@@ -50,7 +50,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Validate
                     string value = this.mClientContext.Get(key);
                     if (!StringUtil.IsDescriptionType(value))
                     {
-                        errMsg = "IClientContext value (" + value + ") for key (" + key + ") is not of type OIP Name.";
+                        errMsg = "IClientContext value (" + value + ") for key (" + key + ") is not of type OIP Description.";
                         this.AddValidationErrorMessage(errMsg);
                     }
 
