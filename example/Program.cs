@@ -54,7 +54,7 @@ class Program
       }
       foreach (string channel in history.AllChannelNameList)
       {
-         Console.WriteLine("History of " + channel + ": " + history.GetDeliveredMessageIds(channel).Size + " delivered");
+         Console.WriteLine("Delivered on " + channel + ": " + string.Join(", ", history.GetDeliveredMessageIds(channel)));
       }
    }
 }
