@@ -146,6 +146,10 @@ namespace Intuit.Spc.Foundations.Portability.Collections
       {
       }
 
+      internal SpcfArrayList(IEnumerable<T> items) : base(new List<T>(items))
+      {
+      }
+
       public static SpcfArrayList<T> CreateInstance()
       {
          return new SpcfArrayList<T>();
@@ -233,28 +237,12 @@ namespace Intuit.Spc.Foundations.Portability.Collections
 
       public virtual SpcfCollection<K> KeyList
       {
-         get
-         {
-            SpcfArrayList<K> keys = new SpcfArrayList<K>();
-            foreach (K key in mMap.Keys)
-            {
-               keys.Add(key);
-            }
-            return keys;
-         }
+         get { return new SpcfArrayList<K>(mMap.Keys); }
       }
 
       public virtual SpcfCollection<V> ValueList
       {
-         get
-         {
-            SpcfArrayList<V> values = new SpcfArrayList<V>();
-            foreach (V value in mMap.Values)
-            {
-               values.Add(value);
-            }
-            return values;
-         }
+         get { return new SpcfArrayList<V>(mMap.Values); }
       }
    }
 

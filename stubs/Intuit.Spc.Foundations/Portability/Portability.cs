@@ -146,12 +146,7 @@ namespace Intuit.Spc.Foundations.Portability
          return this;
       }
 
-      public virtual SpcfStringBuilder Append(int value)
-      {
-         mBuilder.Append(value.ToString(CultureInfo.InvariantCulture));
-         return this;
-      }
-
+      /// <summary>Appends the number as decimal text; ints convert to long.</summary>
       public virtual SpcfStringBuilder Append(long value)
       {
          mBuilder.Append(value.ToString(CultureInfo.InvariantCulture));
