@@ -23,21 +23,24 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Job
 
 		virtual public void Push(AbstractJob job)
 		{
-			if (job != null)
+			lock (mJobQueue)
 			{
-				if (mJobQueue.Contains(job) == false)
+				if (job != null)
 				{
-					mJobQueue.Add(job);
-					job.QueueDate = SpcfCalendar.Now;
+					if (mJobQueue.Contains(job) == false)
+					{
+						mJobQueue.Add(job);
+						job.QueueDate = SpcfCalendar.Now;
+					}
+					else
+					{
+						logger.Trace("push() received and ignored duplicate job " + job.JobId);
+					}
 				}
-                else
-                {
-					logger.Trace("push() received and ignored duplicate job " + job.JobId);
+				else
+				{
+					logger.Trace("push() was given a null Job. This was silently ignored.");
 				}
-			}
-			else
-			{
-				logger.Trace("push() was given a null Job. This was silently ignored.");
 			}
 		}
 
@@ -45,10 +48,13 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Job
 		{
 			AbstractJob job = null;
 
-			if (mJobQueue.Size > 0)
+			lock (mJobQueue)
 			{
-				job = mJobQueue.GetItem(0);
-				mJobQueue.RemoveAt(0);
+				if (mJobQueue.Size > 0)
+				{
+					job = mJobQueue.GetItem(0);
+					mJobQueue.RemoveAt(0);
+				}
 			}
 
 			return job;
@@ -58,9 +64,12 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Job
 		{
 			AbstractJob job = null;
 
-			if (mJobQueue.Size > 0)
+			lock (mJobQueue)
 			{
-				job = mJobQueue.GetItem(0);
+				if (mJobQueue.Size > 0)
+				{
+					job = mJobQueue.GetItem(0);
+				}
 			}
 
 			return job;

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Intuit.Spc.Foundations.Portability;
 using Intuit.Spc.Foundations.Portability.Collections;
 using Intuit.Spc.Oip.Messaging.Client.Core;
@@ -44,6 +47,27 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Tests.Jobs
          Assert.Same(other, queue.Pop());
          Assert.Null(queue.Pop());
          Assert.Null(queue.Peek());
+      }
+
+      [Fact]
+      public void PushAndPop_FromSeveralThreads_HandEachJobOutOnce()
+      {
+         InMemoryJobQueue queue = new InMemoryJobQueue();
+         ConcurrentBag<AbstractJob> popped = new ConcurrentBag<AbstractJob>();
+         Barrier start = new Barrier(4);
+         Task[] workers = Enumerable.Range(0, 4).Select(t => Task.Factory.StartNew(() =>
+         {
+            start.SignalAndWait();
+            for (int i = 0; i < 5000; i++)
+            {
+               queue.Push(new UnitTestingJob());
+               popped.Add(queue.Pop());
+            }
+         }, TaskCreationOptions.LongRunning)).ToArray();
+         Task.WaitAll(workers);
+
+         Assert.Equal(20000, popped.Where(j => j != null).Distinct().Count());
+         Assert.Equal(0, queue.Size);
       }
 
       [Fact]
