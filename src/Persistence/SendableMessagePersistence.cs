@@ -55,13 +55,20 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 
         /// <summary>
         /// After deserialization this marks the object initialized again, which in turn requires a
-        /// non-empty message id, and then finishes the directives and payload.
+        /// non-empty message id, and then finishes the directives and payload that were stored.
         /// </summary>
         public virtual void PostSerialize()
         {
             this.Initialized = true;
-            this.mDeliveryDirectives.PostSerialize();
-            this.mPayload.PostSerialize();
+            if (this.mDeliveryDirectives != null)
+            {
+                this.mDeliveryDirectives.PostSerialize();
+            }
+
+            if (this.mPayload != null)
+            {
+                this.mPayload.PostSerialize();
+            }
         }
 
         public virtual bool IsInitialized()
