@@ -7,7 +7,7 @@ using Intuit.Spc.Oip.Messaging.Client.Externalapi.Types;
 namespace Intuit.Spc.Oip.Messaging.Client.Core.Sort
 {
     /// <summary>
-    /// Sorts messages by higher priority first, then by earlier start date.
+    /// Sorts messages by higher priority first, then by earlier start date, then by message id.
     /// </summary>
     public class ReceivedMessageComparator : ISpcfComparator<IReceivedMessage>, IComparer<IReceivedMessage>
     {
@@ -30,11 +30,11 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Sort
                 strategyResult = a0time.CompareTo(a1time);
             }
 
-            // This function never returns 0: equal messages give 1, so the ordering is not
-            // symmetric for messages that tie.
+            // Messages that tie are ordered by message id, so only messages with the same id
+            // compare as equal.
             if (strategyResult == 0)
             {
-                ++strategyResult;
+                strategyResult = string.CompareOrdinal(a0.MessageId, a1.MessageId);
             }
 
             return strategyResult;

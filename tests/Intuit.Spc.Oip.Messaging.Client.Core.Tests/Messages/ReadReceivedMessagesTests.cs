@@ -85,7 +85,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Tests.Messages
       }
 
       [Fact]
-      public void ReceivedMessageComparator_PutsHigherPriorityThenEarlierStartFirst_AndNeverTies()
+      public void ReceivedMessageComparator_PutsHigherPriorityThenEarlierStartThenLowerIdFirst()
       {
          ReceivedMessageComparator comparator = new ReceivedMessageComparator();
          IReceivedMessage high = Received("a", PriorityEnum.HIGH, 2010);
@@ -96,11 +96,14 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Tests.Messages
          Assert.True(comparator.Compare(lowEarly, high) > 0);
          Assert.True(comparator.Compare(lowEarly, lowLate) < 0);
          Assert.True(comparator.Compare(lowLate, lowEarly) > 0);
-         Assert.Equal(1, comparator.Compare(lowEarly, Received("d", PriorityEnum.LOW, 2005)));
+         IReceivedMessage tie = Received("d", PriorityEnum.LOW, 2005);
+         Assert.True(comparator.Compare(lowEarly, tie) < 0);
+         Assert.True(comparator.Compare(tie, lowEarly) > 0);
+         Assert.Equal(0, comparator.Compare(tie, tie));
       }
 
       [Fact]
-      public void GetMessagesResponse_CountsTiedMessagesAndReadsOnlyListedChannels()
+      public void GetMessagesResponse_CountsAMessageIdOnceAndReadsOnlyListedChannels()
       {
          GetMessagesResponseImpl response = Response(new[] { "empty", "missing" },
             ChannelOf("empty"), ChannelOf("unlisted", Received("x", PriorityEnum.HIGH, 2006)));
@@ -108,9 +111,10 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Tests.Messages
          Assert.Null(response.FirstMessage);
 
          response = Response(new[] { "a", "b" },
-            ChannelOf("a", Received("same", PriorityEnum.LOW, 2006), Received("tie", PriorityEnum.LOW, 2006)),
+            ChannelOf("a", Received("tie", PriorityEnum.LOW, 2006), Received("same", PriorityEnum.LOW, 2006)),
             ChannelOf("b", Received("same", PriorityEnum.LOW, 2006)));
-         Assert.Equal(3, response.MessageCount);
+         Assert.Equal(2, response.MessageCount);
+         Assert.Equal(new[] { "same", "tie" }, Ids(response.MessagesByPriority));
          response.RemoveMessageFromResponse("same");
          Assert.Equal(new[] { "tie" }, Ids(response.MessagesByPriority));
       }
