@@ -24,35 +24,41 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
             // The registry key is callerID followed directly by domainName; MarkDirty, ClearDirty
             // and IsDirty build the same key.
             string key = callerID + domainName;
-            MessageHistory history = mDomainHistories.GetItem(key);
-
-            // The first request for a key creates and registers the history; later requests return
-            // that same instance.
-            if (history == null)
+            lock (mDomainHistories)
             {
-                history = new MessageHistory(domainName, callerID);
-                mDomainHistories.Add(key, history);
-            }
+                MessageHistory history = mDomainHistories.GetItem(key);
 
-            return history;
+                // The first request for a key creates and registers the history; later requests
+                // return that same instance.
+                if (history == null)
+                {
+                    history = new MessageHistory(domainName, callerID);
+                    mDomainHistories.Add(key, history);
+                }
+
+                return history;
+            }
         }
 
         public static void MarkDirty(string domainName, string callerID, string channelName)
         {
             string key = callerID + domainName;
 
-            SpcfList<string> dirtyList = mDirtyList.GetItem(key);
-
-            if (dirtyList == null)
+            lock (mDirtyList)
             {
-                dirtyList = SpcfArrayList<object>.CreateInstance<string>();
-                mDirtyList.Add(key, dirtyList);
-            }
+                SpcfList<string> dirtyList = mDirtyList.GetItem(key);
 
-            // A channel appears at most once in a dirty list, however often it is marked.
-            if (!HasChannel(dirtyList, channelName))
-            {
-                dirtyList.Add(channelName);
+                if (dirtyList == null)
+                {
+                    dirtyList = SpcfArrayList<object>.CreateInstance<string>();
+                    mDirtyList.Add(key, dirtyList);
+                }
+
+                // A channel appears at most once in a dirty list, however often it is marked.
+                if (!HasChannel(dirtyList, channelName))
+                {
+                    dirtyList.Add(channelName);
+                }
             }
         }
 
@@ -60,20 +66,23 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
         {
             string key = callerID + domainName;
 
-            SpcfList<string> dirtyList = mDirtyList.GetItem(key);
-
-            if (dirtyList != null)
+            lock (mDirtyList)
             {
-                // Removes the first matching channel and stops; MarkDirty never adds a channel
-                // twice, so one removal clears the mark.
-                for (ISpcfIterator<string> i = dirtyList.Iterator; i.HasNext();)
-                {
-                    string channel = i.Next();
+                SpcfList<string> dirtyList = mDirtyList.GetItem(key);
 
-                    if (string.CompareOrdinal(channel, channelName) == 0)
+                if (dirtyList != null)
+                {
+                    // Removes the first matching channel and stops; MarkDirty never adds a channel
+                    // twice, so one removal clears the mark.
+                    for (ISpcfIterator<string> i = dirtyList.Iterator; i.HasNext();)
                     {
-                        dirtyList.Remove(i.Current);
-                        return;
+                        string channel = i.Next();
+
+                        if (string.CompareOrdinal(channel, channelName) == 0)
+                        {
+                            dirtyList.Remove(i.Current);
+                            return;
+                        }
                     }
                 }
             }
@@ -83,8 +92,11 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
         {
             string key = callerID + domainName;
 
-            SpcfList<string> dirtyList = mDirtyList.GetItem(key);
-            return dirtyList != null && HasChannel(dirtyList, channelName);
+            lock (mDirtyList)
+            {
+                SpcfList<string> dirtyList = mDirtyList.GetItem(key);
+                return dirtyList != null && HasChannel(dirtyList, channelName);
+            }
         }
 
         private static bool HasChannel(SpcfList<string> dirtyList, string channelName)
@@ -378,7 +390,13 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 
         public static SpcfCollection<string> DomainList
         {
-            get { return mDomainHistories.KeyList; }
+            get
+            {
+                lock (mDomainHistories)
+                {
+                    return mDomainHistories.KeyList;
+                }
+            }
         }
 
         // The domain name associated with this history.

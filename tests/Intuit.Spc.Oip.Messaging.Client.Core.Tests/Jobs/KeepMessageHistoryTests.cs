@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Intuit.Spc.Foundations.Exception;
 using Intuit.Spc.Foundations.Portability.Collections;
 using Intuit.Spc.Oip.Messaging.Client.Core;
@@ -37,6 +39,32 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Tests.Jobs
          Assert.True(history.SetMessageStatus("ch", "m2", Status.DELIVERED));
          Assert.True(MessageHistory.IsDirty(domain, "caller", "ch"));
          Assert.Equal(new[] { "m1", "m2" }, history.GetDeliveredMessageIds("ch").ToArray());
+      }
+
+      [Fact]
+      public void Histories_UsedFromSeveralThreads_KeepOneInstanceAndEveryDirtyChannelPerKey()
+      {
+         string domain = NewDomain();
+         Barrier start = new Barrier(4);
+         Task[] workers = Enumerable.Range(0, 4).Select(t => Task.Factory.StartNew(() =>
+         {
+            start.SignalAndWait();
+            for (int i = 0; i < 1000; i++)
+            {
+               MessageHistory.GetMessageHistory(domain + i, "caller").AddMessage("ch" + t, "m");
+            }
+         }, TaskCreationOptions.LongRunning)).ToArray();
+         Task.WaitAll(workers);
+
+         for (int i = 0; i < 1000; i++)
+         {
+            MessageHistory history = MessageHistory.GetMessageHistory(domain + i, "caller");
+            for (int t = 0; t < 4; t++)
+            {
+               Assert.True(history.HasMessage("ch" + t, "m"));
+               Assert.True(MessageHistory.IsDirty(domain + i, "caller", "ch" + t));
+            }
+         }
       }
 
       [Fact]
