@@ -33,11 +33,17 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
             BinaryFileSerializer internalSerializer = null;
             internalSerializer = Serializer;
             internalSerializer.Initialize(mFilePath, true);
-            // PreSerialize runs after Initialize and before WriteObject, so the object can prepare
-            // its state just before it is written.
-            obj.PreSerialize();
-            internalSerializer.WriteObject(obj);
-            internalSerializer.Deinitialize();
+            try
+            {
+                // PreSerialize runs after Initialize and before WriteObject, so the object can
+                // prepare its state just before it is written.
+                obj.PreSerialize();
+                internalSerializer.WriteObject(obj);
+            }
+            finally
+            {
+                internalSerializer.Deinitialize();
+            }
         }
 
         public virtual Persistable Load()
@@ -54,15 +60,21 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
             BinaryFileSerializer internalSerializer = null;
             internalSerializer = Serializer;
             internalSerializer.Initialize(mFilePath, false);
-            Persistable obj = (Persistable) internalSerializer.ReadObject();
-            // ReadObject may return null; PostSerialize is then skipped and null is returned to
-            // the caller.
-            if (null != obj)
+            try
             {
-                obj.PostSerialize();
+                Persistable obj = (Persistable) internalSerializer.ReadObject();
+                // ReadObject may return null; PostSerialize is then skipped and null is returned to
+                // the caller.
+                if (null != obj)
+                {
+                    obj.PostSerialize();
+                }
+                return obj;
             }
-            internalSerializer.Deinitialize();
-            return obj;
+            finally
+            {
+                internalSerializer.Deinitialize();
+            }
         }
 
         /// <summary>

@@ -97,7 +97,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Tests.Persistence
       }
 
       [Fact]
-      public void UnreadableJobFile_QueueLogsAndRetries_ManagerThrowsRetrievalException()
+      public void UnreadableJobFile_QueueLogsAndRetries_ManagerThrowsRetrievalExceptionAndClosesTheFile()
       {
          string path = Path.Combine(mDir, "J-abc-broker7-0-CHECKSUM.2");
          File.WriteAllBytes(path, new byte[] { 1, 2, 3, 4, 5 });
@@ -107,6 +107,9 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Tests.Persistence
          Assert.Null(queue.LastReloadDate);
          Assert.True(File.Exists(path));
          Assert.Throws<PersistenceRetrievalException>(() => mPerMan.NextDeliveryJob);
+         using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+         {
+         }
       }
 
       [Fact]
