@@ -147,7 +147,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 			ChannelMessagesResponseImpl newResponse = new ChannelMessagesResponseImpl();
             for (int i = 0; i < messageCount; i++)
             {
-                ReceivedMessageImpl pibMsg = ReceivedMessageImpl.GenerateTestInstance(channel, "x");
+                ReceivedMessageImpl pibMsg = ReceivedMessageImpl.GenerateTestInstance(channel, domain);
                 newResponse.AddReceivedMessage(pibMsg);
             }
             newResponse.ChannelName = channel;

@@ -90,10 +90,19 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 				lock (mSyncObject) 
 				{
 					SpcfStream ostream = SpcfFile.OpenForBinaryRandomAccess (lockName, SpcfFileLockEnum.WRITE_LOCK);
-					// The stream is stored before the token is written, so a failed write still
-					// leaves the stream recorded under this lock.
+					try
+					{
+						ostream.Write (sSemaphoreToken);
+					}
+					catch
+					{
+						// Closed, so that a retry can open the lock file again.
+						ostream.Close();
+						throw;
+					}
+					// The stream is stored only after the token is written, so a failed write
+					// records no lock.
 					mOpenStreamMap.Add (reqLock, ostream);
-					ostream.Write (sSemaphoreToken);
 				}
 			}
 			catch (System.Exception e)

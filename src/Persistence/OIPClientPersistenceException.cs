@@ -22,11 +22,11 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 
         /// <summary>
         /// Deserialization constructor. It reads the four codes into the static fields, so
-        /// deserializing one exception sets them for all instances. mErrorCode is not restored here
-        /// and stays 0.
+        /// deserializing one exception sets them for all instances, and restores mErrorCode.
         /// </summary>
         public OIPClientPersistenceException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
+            mErrorCode = info.GetInt32("mErrorCode");
             ALREADY_INITIALIZED = info.GetInt32("ALREADY_INITIALIZED");
             NEVER_INITIALIZED = info.GetInt32("NEVER_INITIALIZED");
             DIRECTORY_CREATION_FAILURE = info.GetInt32("DIRECTORY_CREATION_FAILURE");
@@ -42,6 +42,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
             info.AddValue("NEVER_INITIALIZED", NEVER_INITIALIZED);
             info.AddValue("DIRECTORY_CREATION_FAILURE", DIRECTORY_CREATION_FAILURE);
             info.AddValue("DIRECTORY_NONEXISTENT", DIRECTORY_NONEXISTENT);
+            info.AddValue("mErrorCode", mErrorCode);
         }
 
         public OIPClientPersistenceException(String strCause) : base(strCause)
