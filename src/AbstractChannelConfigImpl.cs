@@ -132,10 +132,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 
 		public override string ToString()
 		{
-			string toString;
 			// The description is left out of the text.
-			toString = mChannelType.ToString() + "," + mDefaultPriority.ToString() + "," + mDefaultStage + "," + mDefaultTimeToLive;
-			return toString;
+			return mChannelType.ToString() + "," + mDefaultPriority.ToString() + "," + mDefaultStage + "," + mDefaultTimeToLive;
 		}
 
 		protected string mChannelDescription;

@@ -204,8 +204,10 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 
             // The loop stops once an id is set, so this returns the id of the first message in
             // list order, or null when the bundle is empty.
-            for (ISpcfIterator<ISendableMessage> it = this.MessageList.Iterator; it.HasNext() && messageId == null; messageId = ((SendableMessageImpl)it.Next()).MessageId)
+            ISpcfIterator<ISendableMessage> it = this.MessageList.Iterator;
+            while (it.HasNext() && messageId == null)
             {
+               messageId = ((SendableMessageImpl)it.Next()).MessageId;
             }
 
             return messageId;

@@ -82,10 +82,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 
         public virtual bool ContainsMessage(string messageId)
         {
-            IReceivedMessage receivedMsg;
-            foreach (Intuit.Spc.Oip.Messaging.Client.Externalapi.IReceivedMessage _receivedMsg_loopVariable in mReceivedMessageList)
+            foreach (IReceivedMessage receivedMsg in mReceivedMessageList)
             {
-                receivedMsg = _receivedMsg_loopVariable;
                 // Throws NullReferenceException if a stored message has a null id.
                 if (receivedMsg.MessageId.Equals(messageId))
                 {
@@ -103,12 +101,9 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
         public virtual ReceivedMessageImpl RemoveMessageIfExists(string messageId)
         {
             ReceivedMessageImpl removeMe = null;
-            IReceivedMessage receivedMsg;
-            ReceivedMessageImpl receivedMessageImpl;
-            foreach (Intuit.Spc.Oip.Messaging.Client.Externalapi.IReceivedMessage _receivedMsg_loopVariable in mReceivedMessageList)
+            foreach (IReceivedMessage receivedMsg in mReceivedMessageList)
             {
-                receivedMsg = _receivedMsg_loopVariable;
-                receivedMessageImpl = (ReceivedMessageImpl)receivedMsg;
+                ReceivedMessageImpl receivedMessageImpl = (ReceivedMessageImpl)receivedMsg;
                 if (receivedMessageImpl.MessageId.Equals(messageId))
                 {
                     removeMe = receivedMessageImpl;
@@ -147,8 +142,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 			ChannelMessagesResponseImpl newResponse = new ChannelMessagesResponseImpl();
             for (int i = 0; i < messageCount; i++)
             {
-                ReceivedMessageImpl pibMsg = ReceivedMessageImpl.GenerateTestInstance(channel, domain);
-                newResponse.AddReceivedMessage(pibMsg);
+                ReceivedMessageImpl message = ReceivedMessageImpl.GenerateTestInstance(channel, domain);
+                newResponse.AddReceivedMessage(message);
             }
             newResponse.ChannelName = channel;
 			return newResponse;

@@ -117,8 +117,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 		{
 			foreach (string channelKey in mChannelResponseMap.KeyList)
 			{
-				ChannelMessagesResponseImpl chRespImpl = null;
-				chRespImpl = (ChannelMessagesResponseImpl) GetMessagesForChannel (channelKey);
+				ChannelMessagesResponseImpl chRespImpl = (ChannelMessagesResponseImpl) GetMessagesForChannel (channelKey);
 				if (chRespImpl.ContainsMessage (messageId))
 				{
 					chRespImpl.RemoveMessageIfExists (messageId);
@@ -165,8 +164,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 				// list are skipped, and listed channels with no map entry are ignored.
 				foreach (string channelName in Channels)
 				{
-					ChannelMessagesResponseImpl chImpl = null;
-					chImpl = (ChannelMessagesResponseImpl) GetMessagesForChannel (channelName);
+					ChannelMessagesResponseImpl chImpl = (ChannelMessagesResponseImpl) GetMessagesForChannel (channelName);
 					if (chImpl != null)
 					{
 						if (chImpl.ReceivedCount > 0)
@@ -179,19 +177,15 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 						}
 					}
 				}
-								
+
+				SpcfTreeSet<IReceivedMessage> resultSet = SortMessagesIntoSet (dMessages);
+				SpcfList<IReceivedMessage> list = SpcfArrayList<IReceivedMessage>.CreateInstance();
+				ISpcfIterator<IReceivedMessage> i = resultSet.Iterator;
+				while (i.HasNext())
 				{
-					SpcfTreeSet<IReceivedMessage> resultSet = SortMessagesIntoSet (dMessages);
-					SpcfList<IReceivedMessage> list = SpcfArrayList<IReceivedMessage>.CreateInstance();
-					{
-						ISpcfIterator<IReceivedMessage> i = resultSet.Iterator;
-						while (i.HasNext())
-						{
-							list.Add (i.Next());
-						}
-						return list;
-					}
+					list.Add (i.Next());
 				}
+				return list;
 			}
 		}
 
@@ -201,8 +195,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 			{
 				// Counts after sorting into the set, so messages the comparator treats as
 				// duplicates are counted once.
-				int count = MessagesByPriority.Size;
-				return count;
+				return MessagesByPriority.Size;
 			}
 		}
 

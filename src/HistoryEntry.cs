@@ -28,7 +28,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
         public HistoryEntry(String messageId, MessageHistoryStatus status)
         {
 
-	        /// <exception cref="Intuit.Spc.Foundations.Exception.SpcfIllegalArgumentException"/>
+	        // Throws SpcfIllegalArgumentException for a null or empty id.
 	        SpcfParamValidator.CheckIsNotNullOrEmptyString(messageId, "messageId");
 
 	        mMessageId = messageId;

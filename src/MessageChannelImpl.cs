@@ -54,10 +54,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 			config.ChannelDescription = "Test description";
 			config.DefaultPriority = PriorityEnum.Medium;
 			// 30 * 24 * 60 * 60 = 2592000 seconds.
-			long timetolive = 2592000; // 30 days in seconds
-			config.DefaultTimeToLive = (int)timetolive;
-			int pollfreq = 86400; // 1 day in seconds
-			config.PollingFrequency = pollfreq;
+			config.DefaultTimeToLive = 2592000; // 30 days in seconds
+			config.PollingFrequency = 86400; // 1 day in seconds
 			
 			SpcfList<IProduct> list = SpcfFactory.Instance.CreateArrayList<IProduct>();
 			
@@ -83,8 +81,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 			
 			config.ChannelDescription = "Test description";
 			config.DefaultPriority = PriorityEnum.Medium;
-			long timetolive = 2592000; // 30 days in seconds
-			config.DefaultTimeToLive = (int)timetolive;
+			config.DefaultTimeToLive = 2592000; // 30 days in seconds
 
 
 			config.AddDestination("Mordor");

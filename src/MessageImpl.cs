@@ -51,7 +51,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
             {
                 mMessageId += "0";
             }
-            mMessageId += "" + counter;
+            mMessageId += counter;
 		}
 
 		/// <summary>

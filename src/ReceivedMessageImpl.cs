@@ -46,9 +46,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 		public static ReceivedMessageImpl GenerateTestInstance()
 		{
             string channel = "C-" + OipFactory.NextIncrementValue;
-            ReceivedMessageImpl newReceivedMsg = GenerateTestInstance(channel, "x");
-
-			return newReceivedMsg;
+            return GenerateTestInstance(channel, "x");
 		}
 
 		/// <summary>

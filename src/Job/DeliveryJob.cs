@@ -170,11 +170,11 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Job
 				PriorityEnum result = PriorityEnum.LOW;
 				foreach (ISendableMessage sendMsg in mMessages) 
 				{
-					PriorityEnum tmp = sendMsg.DeliveryDirectives.Priority;
+					PriorityEnum priority = sendMsg.DeliveryDirectives.Priority;
 					// Comparison uses the enum's underlying value, so priorities must be declared
 					// in ascending order for this to pick the highest.
-					if (((System.Enum) result).CompareTo (tmp) < 0)
-						result = tmp;
+					if (result.CompareTo (priority) < 0)
+						result = priority;
 				}
 				return result;
 			}

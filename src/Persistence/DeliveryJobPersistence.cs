@@ -70,17 +70,17 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
             mHasBeenAbandoned = job.HasBeenAbandoned;
 
             // Copy ClientContext
-            IClientContext temp6 = job.ClientContext;
+            IClientContext clientContext = job.ClientContext;
             // A job without a client context leaves mClientContext null, and DeliveryJobObject
             // then skips setting one.
-            if (temp6 != null)
+            if (clientContext != null)
             {
-                mClientContext = new ClientContextPersistence(temp6);
+                mClientContext = new ClientContextPersistence(clientContext);
             }
 
             // Copy collection of SendableMessages
-            SpcfCollection<ISendableMessage> msn = job.Messages;
-            if (msn != null)
+            SpcfCollection<ISendableMessage> messages = job.Messages;
+            if (messages != null)
             {
                 // Created only when the job has a message collection, so a null collection stays
                 // null and an empty one stays empty after reload.
@@ -88,7 +88,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 
                 // Every message must be a SendableMessageImpl; any other ISendableMessage makes
                 // the cast throw InvalidCastException.
-                foreach (ISendableMessage msg in (SpcfCollectionIterable<ISendableMessage>)msn)
+                foreach (ISendableMessage msg in messages)
                 {
                     // cast it to the concrete
                     SendableMessageImpl smi = (SendableMessageImpl) msg;
@@ -117,7 +117,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
             {
                 mResponses = SpcfArrayList<object>.CreateInstance<MessageResponsePersistence>();
 
-                foreach (MessageResponseImpl mri in (SpcfCollectionIterable<MessageResponseImpl>)raw)
+                foreach (MessageResponseImpl mri in raw)
                 {
                     MessageResponsePersistence mrp = new MessageResponsePersistence(mri);
                     bool b = mResponses.Add(mrp);
@@ -148,7 +148,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 
             if (mMessages != null)
             {
-                foreach (SendableMessagePersistence smp in (SpcfCollectionIterable<SendableMessagePersistence>)mMessages)
+                foreach (SendableMessagePersistence smp in mMessages)
                 {
                     smp.PreSerialize();
                 }
@@ -156,7 +156,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 
             if (mResponses != null)
             {
-                foreach (MessageResponsePersistence mrp in (SpcfCollectionIterable<MessageResponsePersistence>)mResponses)
+                foreach (MessageResponsePersistence mrp in mResponses)
                 {
                     mrp.PreSerialize();
                 }
@@ -182,7 +182,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 
             if (mMessages != null)
             {
-                foreach (SendableMessagePersistence smp in (SpcfCollectionIterable<SendableMessagePersistence>)mMessages)
+                foreach (SendableMessagePersistence smp in mMessages)
                 {
                     smp.PostSerialize();
                 }
@@ -190,7 +190,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 
             if (mResponses != null)
             {
-                foreach (MessageResponsePersistence mrp in (SpcfCollectionIterable<MessageResponsePersistence>)mResponses)
+                foreach (MessageResponsePersistence mrp in mResponses)
                 {
                     mrp.PostSerialize();
                 }
@@ -213,9 +213,9 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
         /// </summary>
         public static void AssertIsPersistable(DeliveryJob job)
         {
-            SpcfCollection<ISendableMessage> msn = job.Messages;
+            SpcfCollection<ISendableMessage> messages = job.Messages;
 
-            foreach (ISendableMessage msg in (SpcfCollectionIterable<ISendableMessage>)msn)
+            foreach (ISendableMessage msg in messages)
             {
                 // cast it to the concrete
                 SendableMessageImpl smi = (SendableMessageImpl) msg;
@@ -260,7 +260,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 
                 if (mMessages != null)
                 {
-                    foreach (SendableMessagePersistence smp in (SpcfCollectionIterable<SendableMessagePersistence>)mMessages)
+                    foreach (SendableMessagePersistence smp in mMessages)
                     {
                         if (smp != null)
                         {
@@ -288,7 +288,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 
                 if (mResponses != null)
                 {
-                    foreach (MessageResponsePersistence mrp in (SpcfCollectionIterable<MessageResponsePersistence>)mResponses)
+                    foreach (MessageResponsePersistence mrp in mResponses)
                     {
                         if (mrp != null)
                         {

@@ -64,8 +64,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 	
 			// is the requested lock already held by any clients? 
 			// if yes, wait for timeoutMillis then return false (not obtained)
-			SpcfFile existCheck = null;
-			existCheck = SpcfFile.CreateInstance (lockName);
+			SpcfFile existCheck = SpcfFile.CreateInstance (lockName);
 			// An existing read-only lock file counts as held by another client; an existing
 			// writable file is taken over.
 			if (existCheck.Exists() && !existCheck.CanWrite())
@@ -157,8 +156,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 			// not held.
 			mOpenStreamMap.Add (reqLock, null);
 			string lockName = mPDir + SpcfSystem.FileSeparator + reqLock.LockFileName;
-			SpcfFile myLockFile = null;
-			myLockFile = SpcfFile.CreateInstance (lockName);
+			SpcfFile myLockFile = SpcfFile.CreateInstance (lockName);
 			// The lock file is deleted only after its stream is closed, which keeps the open
 			// handle from blocking the delete.
 			myLockFile.Delete();

@@ -30,8 +30,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 
         public virtual void Store(Persistable obj)
         {
-            BinaryFileSerializer internalSerializer = null;
-            internalSerializer = Serializer;
+            BinaryFileSerializer internalSerializer = Serializer;
             internalSerializer.Initialize(mFilePath, true);
             try
             {
@@ -57,8 +56,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
                 logger.Warn("Unable to read file " + mFilePath + " - deserialization will likely fail.");
             }
 
-            BinaryFileSerializer internalSerializer = null;
-            internalSerializer = Serializer;
+            BinaryFileSerializer internalSerializer = Serializer;
             internalSerializer.Initialize(mFilePath, false);
             try
             {

@@ -126,7 +126,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
                 this.mIsInitialized = value;
                 if (this.mIsInitialized)
                 {
-                    SpcfParamValidator.CheckIsPositive((long)this.mMessageId.Length, "mMessageId.Length : setInitialized");
+                    SpcfParamValidator.CheckIsPositive(this.mMessageId.Length, "mMessageId.Length : setInitialized");
                 }
             }
         }

@@ -15,10 +15,8 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Sort
         {
         }
 
-        public virtual int Compare(IReceivedMessage arg0, IReceivedMessage arg1)
+        public virtual int Compare(IReceivedMessage a0, IReceivedMessage a1)
         {
-            IReceivedMessage a0 = arg0;
-            IReceivedMessage a1 = arg1;
             PriorityEnum a0priority = a0.DeliveryDescription.Priority;
             PriorityEnum a1priority = a1.DeliveryDescription.Priority;
             // The arguments are swapped, so a larger priority value sorts earlier.

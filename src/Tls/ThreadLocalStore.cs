@@ -22,11 +22,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Tls
 
         protected static ThreadLocalStore Instance()
         {
-            ThreadLocalStore instance = null;
-
-            instance = new ThreadLocalStoreSpecific();
-
-            return instance;
+            return new ThreadLocalStoreSpecific();
         }
 
         ///<summary> Sets the object in thread local storage, updating the value if the objectName already exists.</summary>

@@ -18,8 +18,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Tls
         protected override object GetInternal(string objectName)
         {
             LocalDataStoreSlot localSlot = Thread.GetNamedDataSlot(objectName);
-            object val = Thread.GetData(localSlot);
-            return val;
+            return Thread.GetData(localSlot);
         }
 
         protected override void PutInternal(string objectName, object obj)

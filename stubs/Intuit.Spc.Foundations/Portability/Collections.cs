@@ -5,12 +5,7 @@ using System.Collections.Generic;
 
 namespace Intuit.Spc.Foundations.Portability.Collections
 {
-   /// <summary>A collection that can be walked with foreach.</summary>
-   public interface SpcfCollectionIterable<T> : IEnumerable<T>
-   {
-   }
-
-   public interface SpcfCollection<T> : SpcfCollectionIterable<T>
+   public interface SpcfCollection<T> : IEnumerable<T>
    {
       int Size { get; }
 
