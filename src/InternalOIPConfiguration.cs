@@ -10,7 +10,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 		protected string mOipServerHost;
 		protected string mTargetDomain;
 		protected string mPersistencePath;
-		protected int mAsycThreadDelay;
+		protected int mAsyncThreadDelay;
 		/// <summary>
 		/// -1 is the default when no timeout has been configured.
 		/// </summary>
@@ -176,11 +176,11 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 		{
 			get
 			{
-				return this.mAsycThreadDelay;
+				return this.mAsyncThreadDelay;
 			}
 			set
 			{
-				this.mAsycThreadDelay = value;
+				this.mAsyncThreadDelay = value;
 			}
 		}
 

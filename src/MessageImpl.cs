@@ -1,6 +1,7 @@
 namespace Intuit.Spc.Oip.Messaging.Client.Core
 {
 	using IMessage = Intuit.Spc.Oip.Messaging.Client.Externalapi.IMessage;
+	using IPayload = Intuit.Spc.Oip.Messaging.Client.Externalapi.IPayload;
     using Guid = Intuit.Spc.Oip.Messaging.Client.Core.Util.Guid;
 
     /// <summary>
@@ -74,7 +75,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 		/// <summary>
 		/// Returns the IPayload object which applies to this instance </summary>
 		/// <returns> payload for this message </returns>
-        public virtual Intuit.Spc.Oip.Messaging.Client.Externalapi.IPayload Payload
+        public virtual IPayload Payload
 		{
 			get
 			{

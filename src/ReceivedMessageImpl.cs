@@ -71,7 +71,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 		/// Implement the getter method of the <code>IReceivedMessage</code> interface and
 		/// Returns this message's delivery description. </summary>
 		/// <returns> the deliveryDescription </returns>
-        public virtual Intuit.Spc.Oip.Messaging.Client.Externalapi.IDeliveryDescription DeliveryDescription
+        public virtual IDeliveryDescription DeliveryDescription
 		{
 			get
 			{
@@ -96,6 +96,6 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 			}
 		}
 
-        internal Intuit.Spc.Oip.Messaging.Client.Core.DeliveryDescriptionImpl mDeliveryDescription; // The OipDel containing information about this message's delivery
+        internal DeliveryDescriptionImpl mDeliveryDescription; // The OipDel containing information about this message's delivery
 	}
 }

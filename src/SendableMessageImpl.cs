@@ -44,7 +44,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
 		/// <summary>
 		/// The second argument is not used.
 		/// </summary>
-		public virtual void SetPayload(IPayload payload, String setNullJ2C)
+		public virtual void SetPayload(IPayload payload, String unused)
 		{
 			
 			mPayload = (PayloadImpl)payload;

@@ -32,7 +32,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Perf
 			line.Append(logFormatVersion+"|");
 			line.Append(threadName+"|");
 			line.Append(beginEvent.MethodName+"|");
-			line.Append(SpcfDateFormat.Format(endEvent.EventDate, "S")+"|");
+			line.Append(SpcfDateFormat.Format(endEvent.EventDate, PerfLog.LOG_DATE_FORMAT_10)+"|");
 			// For example, a begin at 1000 ms and an end at 1250 ms record a duration of 250.
 			long milliDuration = endEvent.EventDate.TimeInMilliseconds 
 			                     - beginEvent.EventDate.TimeInMilliseconds;
@@ -57,7 +57,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Perf
 			logEntry.LogFormatVersion = parts[0];
 			logEntry.ThreadName = parts[1];
 			logEntry.MethodName = parts[2];
-			logEntry.EventDate = SpcfDateFormat.Parse(parts[3], "S");
+			logEntry.EventDate = SpcfDateFormat.Parse(parts[3], PerfLog.LOG_DATE_FORMAT_10);
 			logEntry.Duration = parts[4];
 			
 			return logEntry;

@@ -33,13 +33,13 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 	        if (checkSumIfKnown != null)
 		        checksumAsString = checkSumIfKnown;
 	        else
-		        checksumAsString = string.Copy("CHECKSUM-REPLACE");
+		        checksumAsString = "CHECKSUM-REPLACE";
 
 	        // since the sort order needs to display higher priorities first,
 	        // we need to reverse the ordinal value
 	        int priorityOrdinal = ConvertJobPriority(job.Priority);
 
-	        int statuOrdinal = ConvertJobStatus(job.JobStatus);
+	        int statusOrdinal = ConvertJobStatus(job.JobStatus);
 
 	        SpcfStringBuilder filename = SpcfFactory.Instance.CreateStringBuilder();
 	        filename.Append(perPath);
@@ -50,7 +50,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 	        filename.Append("-");
 	        filename.Append(job.OipBrokerId);
             filename.Append("-");
-            filename.Append(statuOrdinal);
+            filename.Append(statusOrdinal);
             filename.Append("-");
             filename.Append(checksumAsString);
             filename.Append(".");
@@ -82,18 +82,17 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 
 
 	        String delimiter = "-";
-	        int delimiterIndex = delimiter.Length;
+	        int delimiterLength = delimiter.Length;
 
 	        // Collect the dash delimited values
 	        String remainingNoPathFilename = mNoPathFilename;
 
 	        int fileTypeIndex = remainingNoPathFilename.IndexOf("-");
-	        remainingNoPathFilename.Substring(0, fileTypeIndex);
-	        remainingNoPathFilename = remainingNoPathFilename.Substring(fileTypeIndex + delimiterIndex);
+	        remainingNoPathFilename = remainingNoPathFilename.Substring(fileTypeIndex + delimiterLength);
 
 	        int jobIdIndex = remainingNoPathFilename.IndexOf("-");
 	        mJobId = remainingNoPathFilename.Substring(0, jobIdIndex);
-	        remainingNoPathFilename = remainingNoPathFilename.Substring(jobIdIndex + delimiterIndex);
+	        remainingNoPathFilename = remainingNoPathFilename.Substring(jobIdIndex + delimiterLength);
 
 	        int brokerIdIndex = remainingNoPathFilename.IndexOf("-");
 	        mOipBrokerId = remainingNoPathFilename.Substring(0, brokerIdIndex);
@@ -144,23 +143,23 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 
 	        int statusOrdinal = BROKER_JOB_STATUS_NEW_INT;
 
-	        if (string.CompareOrdinal(jobStatus, "new") == 0)
+	        if (string.CompareOrdinal(jobStatus, AbstractJob.STATUS_NEW) == 0)
             {
                 statusOrdinal = BROKER_JOB_STATUS_NEW_INT;
             }
-	        else if (string.CompareOrdinal(jobStatus, "pending") == 0)
+	        else if (string.CompareOrdinal(jobStatus, AbstractJob.STATUS_PENDING) == 0)
             {
                 statusOrdinal = BROKER_JOB_STATUS_PENDING_INT;
             }
-	        else if (string.CompareOrdinal(jobStatus, "complete") == 0)
+	        else if (string.CompareOrdinal(jobStatus, AbstractJob.STATUS_COMPLETE) == 0)
             {
                 statusOrdinal = BROKER_JOB_STATUS_COMPLETED_INT;
             }
-	        else if (string.CompareOrdinal(jobStatus, "cancelled") == 0)
+	        else if (string.CompareOrdinal(jobStatus, AbstractJob.STATUS_CANCELLED) == 0)
             {
                 statusOrdinal = BROKER_JOB_STATUS_CANCELLED_INT;
             }
-	        else if (string.CompareOrdinal(jobStatus, "error") == 0)
+	        else if (string.CompareOrdinal(jobStatus, AbstractJob.STATUS_ERROR) == 0)
             {
                 statusOrdinal = BROKER_JOB_STATUS_ERROR_INT;
             }

@@ -3,7 +3,7 @@ using Intuit.Spc.Foundations.Portability.Io;
 using Intuit.Spc.Foundations.Portability;
 using Intuit.Spc.Foundations.Portability.Collections;
 using Intuit.Spc.Foundations.Portability.Reflect;
-using Core = Intuit.Spc.Oip.Messaging.Client.Core;
+using Intuit.Spc.Foundations.Primary.Logging;
 
 namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 {
@@ -13,8 +13,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
     /// </summary>
     public class PersistenceSerializer
     {
-        private static Intuit.Spc.Foundations.Primary.Logging.SpcfLogger logger =
-            Intuit.Spc.Foundations.Primary.Logging.SpcfLogManager.GetLogger(typeof (PersistenceSerializer));
+        private static SpcfLogger logger = SpcfLogManager.GetLogger(typeof (PersistenceSerializer));
 
         private const String JAVA_CLASS_NAME =
             "com.intuit.spc.oip.messaging.client.core.persistence.specific.BinaryFileSerializerJAVA";
@@ -48,7 +47,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
         public virtual Persistable Load()
         {
             // have a look at the file first
-            SpcfFile checkFile = Intuit.Spc.Foundations.Portability.Io.SpcfFile.CreateFile(mFilePath);
+            SpcfFile checkFile = SpcfFile.CreateFile(mFilePath);
             // An unreadable file only logs a warning; the read still goes ahead and any failure
             // comes from the serializer.
             if (!checkFile.CanRead())
@@ -88,7 +87,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
                 if (!SpcfSystem.IsJavaPlatform())
                 {
                     assemblyName = SpcfClass.CreateAssemblyFullName("Intuit.Spc.Oip.Messaging.Client.Core",
-                                                                    typeof (Core.Persistence.PersistenceSerializer));
+                                                                    typeof (PersistenceSerializer));
                     className = DOTNET_CLASS_NAME;
                 }
                 return (BinaryFileSerializer) SpcfClass.CreateInstanceFromName(assemblyName, className);

@@ -84,15 +84,15 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Util
             if (sSpecific == null)
             {
                 string assemblyName = "";
-                string spcfKernelPackageCore = "com.intuit.spc.oip.messaging.client.core.util.";
+                string extendedNamespace = "com.intuit.spc.oip.messaging.client.core.util.";
 
                 if (!SpcfSystem.IsJavaPlatform())
                 {
-                    assemblyName = SpcfClass.CreateAssemblyFullName("Intuit.Spc.Oip.Messaging.Client.Core", typeof(Intuit.Spc.Oip.Messaging.Client.Core.Util.Guid));
-                    spcfKernelPackageCore = "Intuit.Spc.Oip.Messaging.Client.Core.Util.";
+                    assemblyName = SpcfClass.CreateAssemblyFullName("Intuit.Spc.Oip.Messaging.Client.Core", typeof(Guid));
+                    extendedNamespace = "Intuit.Spc.Oip.Messaging.Client.Core.Util.";
                 }
 
-                String className = spcfKernelPackageCore + "GuidSpecific";
+                String className = extendedNamespace + "GuidSpecific";
 
                 sSpecific = (Guid)SpcfClass.CreateInstanceFromName(assemblyName, className);
             }
