@@ -415,16 +415,16 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
         {
             get
             {
-                SpcfList<string> IDList = SpcfArrayList<object>.CreateInstance<string>();
+                SpcfList<string> idList = SpcfArrayList<object>.CreateInstance<string>();
 
                 // Ids are appended channel by channel; an id present in two channels appears
                 // twice.
                 foreach (string channelName in mChannelHistory.KeyList)
                 {
-                    IDList.AddAll(GetAllMessageIds(channelName));
+                    idList.AddAll(GetAllMessageIds(channelName));
                 }
 
-                return IDList;
+                return idList;
             }
         }
 
@@ -433,14 +433,14 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core
         {
             get
             {
-                SpcfList<string> IDList = SpcfArrayList<object>.CreateInstance<string>();
+                SpcfList<string> channelNames = SpcfArrayList<object>.CreateInstance<string>();
 
                 foreach (string channelName in mChannelHistory.KeyList)
                 {
-                    IDList.Add(channelName);
+                    channelNames.Add(channelName);
                 }
 
-                return IDList;
+                return channelNames;
             }
         }
     }

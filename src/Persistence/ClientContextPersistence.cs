@@ -13,11 +13,11 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 
         private SpcfHashMap<Object, Object> mContext;
 
-        public ClientContextPersistence(IClientContext clntCntxt)
+        public ClientContextPersistence(IClientContext clientContext)
         {
-	        SpcfParamValidator.CheckIsNotNull(clntCntxt, "ClientContext cannot be null");
+	        SpcfParamValidator.CheckIsNotNull(clientContext, "ClientContext cannot be null");
 
-	        SpcfCollection<String> keyList = clntCntxt.KeyList();
+	        SpcfCollection<String> keyList = clientContext.KeyList();
 	        if (keyList != null)
 	        {
 		        mContext = SpcfFactory.Instance.CreateHashMap<Object, Object>();
@@ -27,7 +27,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Persistence
 		        while (it.HasNext())
                 {
 			        String key = it.Next();
-			        String value = clntCntxt.Get(key);
+			        String value = clientContext.Get(key);
 			        mContext.Add(key, value);
 		        }
             }

@@ -286,7 +286,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Transfer
 			string parentFolder = "";
 			string fileExtension = "";
 			string fileNameWithoutExtension = "";
-			int delimiter = 0;
+			int suffixNumber = 0;
 			if (mBytesTransferred == mBytesTotal && mStatus == DownloadFileStateEnum.COMPLETED)
 			{
 				try
@@ -306,12 +306,12 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Transfer
 						// existing file is never overwritten by this step.
 						while (localDestinationFile.Exists())
 						{
-							delimiter++;
-							localDestinationFile = SpcfFile.CreateInstance(parentFolder + fileNameWithoutExtension + "[" + delimiter + "]" + fileExtension);
+							suffixNumber++;
+							localDestinationFile = SpcfFile.CreateInstance(parentFolder + fileNameWithoutExtension + "[" + suffixNumber + "]" + fileExtension);
 						}
 						// Listeners hear about the new path only when a numbered name had to be
 						// used.
-						if (delimiter > 0)
+						if (suffixNumber > 0)
 						{
 							for (int i = 0; i < mListeners.Size; i++)
 							{

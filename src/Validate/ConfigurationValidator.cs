@@ -54,7 +54,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Validate
 
                 // customer id can be max 8 chars
                 entryName = "CustomerId";
-                int customerIdLenth = 0;
+                int customerIdLength = 0;
                 // The length rule only runs for values that pass the name-type check, so a
                 // malformed id reports the type error alone.
                 if (!StringUtil.IsNameType(mConfig.GetString(entryName)))
@@ -71,7 +71,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Validate
                 {
                     // The id length stays 0 when the id is invalid or longer than 8, so the
                     // combined-length check below then measures the persistence path alone.
-                    customerIdLenth = mConfig.GetString(entryName).Trim().Length;
+                    customerIdLength = mConfig.GetString(entryName).Trim().Length;
                 }
 
                 entryName = "OipServerHost";
@@ -115,7 +115,7 @@ namespace Intuit.Spc.Oip.Messaging.Client.Core.Validate
 
                 // Example: a 195-char path plus a 6-char customer id gives 201, which is reported
                 // even though each value passes on its own.
-                int totalLength = persistencePathLength + customerIdLenth;
+                int totalLength = persistencePathLength + customerIdLength;
                 if (totalLength > 200)
                 {
                     string ePathLengthExceeded = "Config.pathlength: Max length for Persistence Path combined ";
